@@ -1,0 +1,181 @@
+using System.Windows;
+using System.Windows.Controls;
+using QuickMail.BusinessLogic;
+using QuickMail.DataModels.StaticFields;
+using QuickMail.View.Controls;
+
+namespace QuickMail.View.Windows
+{
+    /// <summary>
+    /// Interaction logic for ConnectSettingsWindow.xaml
+    /// </summary>
+    public partial class ConnectSettingsWindow
+    {
+        /// <summary>
+        /// Built once in the constructor because it needs the controller; the other three views are
+        /// reused across every mode switch, so their fields keep what the user typed.
+        /// </summary>
+        private readonly ExtendedConnectSettings _ecs;
+        private readonly StandartConnectSettings _scs = new StandartConnectSettings();
+        private readonly WaitConnect _waitConnect = new WaitConnect();
+        private readonly SuccessConnect _successConnect = new SuccessConnect();
+        private readonly TestConnectionController _tcController;
+
+        private StateEnum _currentState;
+
+        /// <summary>
+        /// Wait has no case in Accept_OnClick, so Next does nothing while a test is running.
+        /// </summary>
+        private enum StateEnum
+        {
+            Standart,
+            Extention,
+            Wait,
+            Success
+        }
+        /// <summary>
+        /// Opens in standard mode; SwitchToStandartMode also sets _currentState, which the button
+        /// handlers depend on.
+        /// </summary>
+        public ConnectSettingsWindow(TestConnectionController tcController)
+        {
+            InitializeComponent();
+
+            Title = Lang.ConnectSettingsWindow.Title;
+            SwitchModeButton.Content = Lang.ConnectSettingsWindow.ExtendedSetup;
+            AcceptButton.Content = Lang.ConnectSettingsWindow.Next;
+            CancelButton.Content = Lang.ConnectSettingsWindow.Cancel;
+
+            _tcController = tcController;
+            _ecs = new ExtendedConnectSettings(tcController);
+            SwitchToStandartMode();
+        }
+
+        private void Accept_OnClick(object sender, RoutedEventArgs e)
+        {
+            switch (_currentState)
+            {
+                case StateEnum.Standart:
+                    SwitchToWaitConnect();
+                    break;
+                case StateEnum.Extention:
+                    ExtendedApplySettings();
+                    break;
+                case StateEnum.Success:
+                    DialogResult = true;
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// From Wait or Success this jumps to the manual mode.
+        /// </summary>
+        private void ChangeType_OnClick(object sender, RoutedEventArgs e)
+        {
+            switch (_currentState)
+            {
+                case StateEnum.Standart:
+                case StateEnum.Wait:
+                case StateEnum.Success:
+                    SwitchToExtendedMode();
+                    break;
+                case StateEnum.Extention:
+                    SwitchToStandartMode();
+                    break;
+            }
+        }
+
+        private void SwitchToStandartMode()
+        {
+            SwitchModeButton.Content = Lang.ConnectSettingsWindow.ExtendedSetup;
+            AcceptButton.Content = Lang.ConnectSettingsWindow.Next;
+
+            _scs.LoadSettings();
+            ConnectContentPresenter.Content = _scs;
+            _currentState = StateEnum.Standart;
+        }
+
+        private void SwitchToExtendedMode()
+        {
+            // Servers are only detected when one of the four saved fields is empty, so settings
+            // already stored are never overwritten by detection.
+            if ((string.IsNullOrEmpty(Properties.Settings.Default.GetEmail)) || (string.IsNullOrEmpty(Properties.Settings.Default.GetServer)) ||
+                (string.IsNullOrEmpty(Properties.Settings.Default.SendEmail)) || (string.IsNullOrEmpty(Properties.Settings.Default.SendServer)))
+            {
+                // Detection only runs when the standard fields pass their check; otherwise the
+                // manual form loads whatever is saved.
+                if (_scs.CheckingFields())
+                {
+                    ConnectionSetupWorker.DetectServer(string.Empty, _scs.EmailTextBox.Text.Trim(),
+                                                        _scs.UserPasswordBox.Password);
+
+                }
+            }
+
+            SwitchModeButton.Content = Lang.ConnectSettingsWindow.StandartSetup;
+            AcceptButton.Content = Lang.ConnectSettingsWindow.Apply;
+
+            // LoadSettings runs after detection so the manual form shows the detected servers.
+            _ecs.LoadSettings();
+            ConnectContentPresenter.Content = _ecs;
+            _currentState = StateEnum.Extention;
+        }
+
+        private void SwitchToWaitConnect()
+        {
+            if (!_scs.CheckingFields()) return;
+            ConnectContentPresenter.Content = _waitConnect;
+            _currentState = StateEnum.Wait;
+
+            // Subscribed per attempt and removed in OnTestConnectionComplete, so each Next press
+            // gets exactly one callback.
+            _tcController.TestConnectionComplete += OnTestConnectionComplete;
+
+            // The test runs whether or not detection succeeds; on failure it tests the saved
+            // settings and the result moves the user to manual mode.
+            if (ConnectionSetupWorker.DetectServer(string.Empty, _scs.EmailTextBox.Text.Trim(), _scs.UserPasswordBox.Password))
+            {
+                _tcController.RunTestConntection();
+                return;
+            }
+
+            _tcController.RunTestConntection();
+        }
+
+        private void OnTestConnectionComplete(bool incomingResult, bool outgoingResult)
+        {
+            // Unsubscribe first, so a later test started from elsewhere does not switch this
+            // window's view.
+            _tcController.TestConnectionComplete -= OnTestConnectionComplete;
+            if (incomingResult)
+            {
+                if (outgoingResult)
+                {
+                    SwitchToSuccessConnect();
+                    return;
+                }
+            }
+
+            // Any failure, incoming or outgoing, opens manual mode with both results shown, so the
+            // user sees which side failed.
+            SwitchToExtendedMode();
+            _ecs.ShowIncomingStatus(incomingResult);
+            _ecs.ShowOutgoingStatus(outgoingResult);
+        }
+
+        private void SwitchToSuccessConnect()
+        {
+            AcceptButton.Content = Lang.ConnectSettingsWindow.Finish;
+            ConnectContentPresenter.Content = _successConnect;
+            _currentState = StateEnum.Success;
+        }
+
+        private void ExtendedApplySettings()
+        {
+            // Nothing is saved and the window stays open while a field is invalid.
+            if (!_ecs.CheckingFields()) return;
+            _ecs.SaveSettings();
+            DialogResult = true;
+        }
+    }
+}
