@@ -1,9 +1,7 @@
 using System.Windows;
 using System.Net.Mail;
 
-using QuickMail.Model;
 using QuickMail.View.Windows;
-using QuickMail.ViewModel;
 
 namespace QuickMail
 {

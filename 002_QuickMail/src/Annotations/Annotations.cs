@@ -111,6 +111,14 @@ namespace QuickMail.Annotations
     [NotNull] public Type BaseType { get; private set; }
   }
 
+  /// <summary>
+  /// Marks an attribute whose targets count as used even when no code refers to them.
+  /// </summary>
+  [AttributeUsage(AttributeTargets.Class, Inherited = true)]
+  public sealed class MeansImplicitUseAttribute : Attribute
+  {
+  }
+
   [MeansImplicitUse]
   public sealed class PublicAPIAttribute : Attribute
   {

@@ -67,11 +67,16 @@ namespace QuickMail.DataModels
         /// <summary>
         /// Runs after all field initializers above, so the connection string is already built; if
         /// the database file cannot be opened, first use of the class throws a
-        /// TypeInitializationException.
+        /// TypeInitializationException. qm.sql, copied beside the database by the build, creates
+        /// the tables that are missing.
         /// </summary>
         static StaticFields()
         {
             DbConnection.Open();
+            using (var command = new SQLiteCommand(System.IO.File.ReadAllText(ResourcesPath + "qm.sql"), DbConnection))
+            {
+                command.ExecuteNonQuery();
+            }
         }
     }
 }

@@ -59,11 +59,11 @@ namespace QuickMail.ViewModels
     {
       switch (type)
       {
-        case LetterType.Recved:
+        case LetterType.Incoming:
           return StaticFields.OkImage;
-        case LetterType.Send:
+        case LetterType.Outgoing:
           return StaticFields.OkImage;
-        case LetterType.NotSend:
+        case LetterType.NotSent:
           return StaticFields.ErrorImage;
         default:
           return StaticFields.NoneImage;

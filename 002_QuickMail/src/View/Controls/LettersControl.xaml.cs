@@ -68,13 +68,13 @@ namespace QuickMail.View.Controls
         /// </summary>
         public void Load(long ruleId)
         {
-            _letterAm.SelectByRule(ruleId, ref _letterDms);
+            _letterAm.SelectByRule(ruleId, out _letterDms);
             CurrentLetters.Clear();
 
             List<FileDm> fileDms = null;
             foreach (LetterDm item in _letterDms)
             {
-                _fileAm.SelectByLetter(item.Id, ref fileDms);
+                _fileAm.SelectByLetter(item.Id, out fileDms);
                 CurrentLetters.Add(new LetterVm(item, fileDms));
             }
             LettersListView.ItemsSource = CurrentLetters;
@@ -82,13 +82,13 @@ namespace QuickMail.View.Controls
 
         public void Search(string query)
         {
-            _letterAm.Search(query, ref _letterDms);
+            _letterAm.Search(query, out _letterDms);
             CurrentLetters.Clear();
 
             List<FileDm> fileDms = null;
             foreach (LetterDm item in _letterDms)
             {
-                _fileAm.SelectByLetter(item.Id, ref fileDms);
+                _fileAm.SelectByLetter(item.Id, out fileDms);
                 CurrentLetters.Add(new LetterVm(item, fileDms));
             }
             LettersListView.ItemsSource = CurrentLetters;

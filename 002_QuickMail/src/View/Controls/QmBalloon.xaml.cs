@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
 using QuickMail.BusinessLogic;
 using QuickMail.DataModels;
 using QuickMail.ViewModels;
@@ -53,17 +53,17 @@ namespace QuickMail.View.Controls
             // Any other letter type leaves the header without an icon, title or background colour.
             switch (letterVm.Type)
             {
-                case DbWorker.DataModels.LetterType.Send:
+                case DbWorker.DataModels.LetterType.Outgoing:
                     StatusImage.Source = StaticFields.SendWhiteImage;
                     TitleTextBlock.Text = StaticFields.Lang.LetterBalloon.Sent;
                     HeaderGrid.Background = StaticFields.GreenColorBrush;
                     break;
-                case DbWorker.DataModels.LetterType.Receive:
+                case DbWorker.DataModels.LetterType.Incoming:
                     StatusImage.Source = StaticFields.ReceiveWhiteImage;
                     TitleTextBlock.Text = StaticFields.Lang.LetterBalloon.Received;
                     HeaderGrid.Background = StaticFields.GreenColorBrush;
                     break;
-                case DbWorker.DataModels.LetterType.Error:
+                case DbWorker.DataModels.LetterType.NotSent:
                     StatusImage.Source = StaticFields.ErrorWhiteImage;
                     TitleTextBlock.Text = StaticFields.Lang.LetterBalloon.NotSent;
                     HeaderGrid.Background = StaticFields.ErrorTextColorBrush;

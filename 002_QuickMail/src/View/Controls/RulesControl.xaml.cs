@@ -130,7 +130,7 @@ namespace QuickMail.View.Controls
             {
                 // Insert fills in the new Id by ref, and SaveSubrules needs that Id as ParentId
                 // for the children.
-                if (_ruleAm.Insert(propertyWindow.CurrentRuleVm.CreateDataModel(), ref propertyWindow.CurrentRuleVm.Id))
+                if (_ruleAm.Insert(propertyWindow.CurrentRuleVm.CreateDataModel(), out propertyWindow.CurrentRuleVm.Id))
                 {
                     SaveSubrules(propertyWindow.CurrentRuleVm);
                     RuleVms.Add(propertyWindow.CurrentRuleVm);
@@ -140,7 +140,7 @@ namespace QuickMail.View.Controls
             {
                 propertyWindow.CurrentRuleVm.ParentId = _selectedRuleVm.Id;
 
-                if (_ruleAm.Insert(propertyWindow.CurrentRuleVm.CreateDataModel(), ref propertyWindow.CurrentRuleVm.Id))
+                if (_ruleAm.Insert(propertyWindow.CurrentRuleVm.CreateDataModel(), out propertyWindow.CurrentRuleVm.Id))
                 {
                     SaveSubrules(propertyWindow.CurrentRuleVm);
                     _selectedRuleVm.Childrens.Add(propertyWindow.CurrentRuleVm);
@@ -245,7 +245,7 @@ namespace QuickMail.View.Controls
             foreach (RuleVm subrule in parentRuleVm.Childrens)
             {
                 subrule.ParentId = parentRuleVm.Id;
-                if (_ruleAm.Insert(subrule.CreateDataModel(), ref subrule.Id))
+                if (_ruleAm.Insert(subrule.CreateDataModel(), out subrule.Id))
                 {
                     SaveSubrules(subrule);
                 }

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using QuickMail.BusinessLogic;
-using QuickMail.DataModels.StaticFields;
+using static QuickMail.DataModels.StaticFields;
 using QuickMail.View.Controls;
 
 namespace QuickMail.View.Windows

@@ -7,11 +7,9 @@ namespace QuickMail.View.Windows
     using System.Windows;
     using System.Windows.Forms;
     using System.Windows.Input;
-    using HigLabo.Mail;
     using MahApps.Metro.Controls;
     using MahApps.Metro.Controls.Dialogs;
     using QuickMail.BusinessLogic;
-    using QuickMail.BusinessLogic.EventArgses;
     using QuickMail.DataModels;
     using QuickMail.Properties;
     using QuickMail.View.Controls;
