@@ -90,7 +90,7 @@ namespace QuickMail.ViewModels
     #region Fields
 
     public List<FileVm> FileVms = new List<FileVm>();
-    public long Id;
+    public long Id { get; set; }
     public long RuleId;
     public string Uid;
     public string MessageText;
