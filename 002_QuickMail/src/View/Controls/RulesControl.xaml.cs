@@ -128,7 +128,7 @@ namespace QuickMail.View.Controls
             // selected rule.
             if (_selectedRuleVm == null)
             {
-                // Insert fills in the new Id by ref, and SaveSubrules needs that Id as ParentId
+                // Insert fills in the new Id through out, and SaveSubrules needs that Id as ParentId
                 // for the children.
                 if (_ruleAm.Insert(propertyWindow.CurrentRuleVm.CreateDataModel(), out propertyWindow.CurrentRuleVm.Id))
                 {
