@@ -83,14 +83,17 @@ namespace QuickMail.BusinessLogic
                 // are still returned.
                 files = Directory.GetFiles(ruleVm.DirectoryPath);
             }
-            if (ruleVm.FilesTypeList == null || !ruleVm.FilesTypeList.Any()) return files;
+            return files.Where(file => FitsFilesTypes(ruleVm, file)).ToArray();
+        }
 
-            // The type filter is a substring match after removing stars: "*.rar" becomes ".rar"
-            // and matches any path containing it.
-            return (from file in files
-                    where ruleVm.FilesTypeList.Any(ft => file.Contains(ft.Replace("*", "")))
-                    select file).ToArray();
-
+        /// <summary>
+        /// An empty type list takes every file. The type filter is a substring match after
+        /// removing stars: "*.rar" becomes ".rar" and matches any path containing it.
+        /// </summary>
+        public static bool FitsFilesTypes(RuleVm ruleVm, string filePath)
+        {
+            return ruleVm.FilesTypeList == null || !ruleVm.FilesTypeList.Any() ||
+                   ruleVm.FilesTypeList.Any(ft => filePath.Contains(ft.Replace("*", "")));
         }
 
         public static bool IsFilesReady(IEnumerable<string> filePaths)

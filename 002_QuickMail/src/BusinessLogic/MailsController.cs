@@ -232,7 +232,7 @@ namespace QuickMail.BusinessLogic
             {
                 // Names from the sender may hold characters that no file name can.
                 var fileName = string.Join("_", attachment.FileName.Split(Path.GetInvalidFileNameChars()));
-                if (!FitsFilesTypes(ruleVm, fileName)) continue;
+                if (!EnvironmentWorker.FitsFilesTypes(ruleVm, fileName)) continue;
 
                 File.WriteAllBytes(letterPath + fileName, attachment.Data);
                 WriteToRuleFolder(ruleVm, fileName, attachment.Data);
@@ -255,16 +255,6 @@ namespace QuickMail.BusinessLogic
             }
 
             if (LetterReceived != null) LetterReceived(new LetterVm(letterDm, fileDms));
-        }
-
-        /// <summary>
-        /// The rule of EnvironmentWorker.GetFiles: an empty list takes every file, and "*.rar"
-        /// takes names that contain ".rar".
-        /// </summary>
-        private static bool FitsFilesTypes(RuleVm ruleVm, string fileName)
-        {
-            return ruleVm.FilesTypeList == null || !ruleVm.FilesTypeList.Any() ||
-                   ruleVm.FilesTypeList.Any(ft => fileName.Contains(ft.Replace("*", "")));
         }
 
         /// <summary>
