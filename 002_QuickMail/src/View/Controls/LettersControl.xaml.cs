@@ -61,6 +61,7 @@ namespace QuickMail.View.Controls
             ToColumn.Content = StaticFields.Lang.MainWindow.ToColumn;
             SubjectColumn.Content = StaticFields.Lang.MainWindow.SubjectColumn;
             DateColumn.Content = StaticFields.Lang.MainWindow.DateColumn;
+            AttachmentsColumn.Header = StaticFields.Lang.MainWindow.AttachmentsColumn;
         }
 
         /// <summary>
@@ -205,6 +206,11 @@ namespace QuickMail.View.Controls
         {
             if (_currentLetterVm != null)
                 Process.Start("explorer.exe", Path.Combine(StaticFields.ResourcesPath, _currentLetterVm.Id.ToString(System.Globalization.CultureInfo.InvariantCulture)));
+        }
+
+        private void OpenFile_OnClick(object sender, RoutedEventArgs e)
+        {
+            Process.Start((string)((System.Windows.Controls.Button)sender).CommandParameter);
         }
 
         private void ClosePopup_OnClick(object sender, RoutedEventArgs e)

@@ -72,5 +72,9 @@ namespace QuickMail.View.Controls
             Process.Start("explorer.exe", System.IO.Path.Combine(StaticFields.ResourcesPath, this.CurrentLetterVm.Id.ToString(CultureInfo.InvariantCulture)));
         }
 
+        private void OpenFile_OnClick(object sender, RoutedEventArgs e)
+        {
+            Process.Start((string)((Button)sender).CommandParameter);
+        }
     }
 }

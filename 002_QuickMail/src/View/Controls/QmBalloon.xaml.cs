@@ -133,6 +133,11 @@ namespace QuickMail.View.Controls
             Process.Start("explorer.exe", Path.Combine(StaticFields.ResourcesPath, _letterVm.Id.ToString(System.Globalization.CultureInfo.InvariantCulture)));
         }
 
+        private void OpenFile_OnClick(object sender, RoutedEventArgs e)
+        {
+            Process.Start((string)((Button)sender).CommandParameter);
+        }
+
         private void ReadLetter_OnClick(object sender, RoutedEventArgs e)
         {
             // With no subscriber, clicking Read letter does nothing.

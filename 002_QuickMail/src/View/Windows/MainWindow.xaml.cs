@@ -220,6 +220,10 @@ namespace QuickMail.View.Windows
             RulesGroupBox.Header = StaticFields.Lang.MainWindow.RulesForFolders;
             ListOfLettersGroupBox.Header = StaticFields.Lang.MainWindow.ListOfMails;
 
+            ShowMenuItem.Header = StaticFields.Lang.TaskbarIconMenu.Show;
+            HideMenuItem.Header = StaticFields.Lang.TaskbarIconMenu.Hide;
+            ExitMenuItem.Header = StaticFields.Lang.TaskbarIconMenu.Exit;
+
             // The text is rebuilt from _ccs, so after a language change the status line matches
             // the current connection state. The image is left as it is.
             switch (_ccs)
