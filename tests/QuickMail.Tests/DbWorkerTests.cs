@@ -154,6 +154,17 @@ namespace QuickMail.Tests
             Assert.True(fileAm.DeleteByLetter(1));
             Assert.True(fileAm.SelectAll(out files));
             Assert.Equal(other, Assert.Single(files).Id);
+
+            // A row that fails to read leaves no open statement that keeps another connection from writing.
+            Assert.True(fileAm.Insert(new FileDm { LetterId = 3, FileName = "d.txt" }, out other));
+            Assert.False(fileAm.SelectAll(out files));
+            Assert.False(fileAm.SelectByLetter(3, out files));
+            using (var writer = new SQLiteConnection("Data Source=" + System.IO.Path.Combine(_db.Folder, "qm.sqlite") + ";Default Timeout=0;"))
+            using (var command = new SQLiteCommand("DELETE FROM file_metadata;", writer))
+            {
+                writer.Open();
+                command.ExecuteNonQuery();
+            }
         }
 
         [Fact]

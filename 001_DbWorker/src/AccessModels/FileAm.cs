@@ -49,25 +49,22 @@ namespace DbWorker.AccessModels
                     return false;
                 }
 
-                var command = new SQLiteCommand("SELECT * FROM file_metadata;", _connection);
-                // The reader and command here are not in a using block, so they stay open until
-                // collected.
-                var reader = command.ExecuteReader();
-
-                while (reader.Read())
-                {
-                    // Each column is cast directly; a NULL in any of them throws, gets logged, and
-                    // the rows already read stay in the list.
-                    fileDms.Add(new FileDm
-                                {
-                                    Id = (long)reader["id"],
-                                    LetterId = (long)reader["letter_id"],
-                                    FileName = (string)reader["file_name"],
-                                    Extention = (string)reader["extention"],
-                                    Hash = (string)reader["hash"],
-                                    Size = (long)reader["size"]
-                    });
-                }
+                using (var command = new SQLiteCommand("SELECT * FROM file_metadata;", _connection))
+                using (var reader = command.ExecuteReader())
+                    while (reader.Read())
+                    {
+                        // Each column is cast directly; a NULL in any of them throws, gets logged, and
+                        // the rows already read stay in the list.
+                        fileDms.Add(new FileDm
+                                    {
+                                        Id = (long)reader["id"],
+                                        LetterId = (long)reader["letter_id"],
+                                        FileName = (string)reader["file_name"],
+                                        Extention = (string)reader["extention"],
+                                        Hash = (string)reader["hash"],
+                                        Size = (long)reader["size"]
+                        });
+                    }
                 return true;
             }
             catch (Exception ex)
@@ -89,23 +86,24 @@ namespace DbWorker.AccessModels
                     return false;
                 }
 
-                var command = new SQLiteCommand("SELECT * FROM file_metadata WHERE letter_id = @letter_id;", _connection);
-                command.Parameters.AddWithValue("@letter_id", letterId);
-                var reader = command.ExecuteReader();
-
-                while (reader.Read())
+                using (var command = new SQLiteCommand("SELECT * FROM file_metadata WHERE letter_id = @letter_id;", _connection))
                 {
-                    // LetterId is taken from the argument because the WHERE clause guarantees it
-                    // matches the row.
-                    fileDms.Add(new FileDm
-                    {
-                        Id = (long)reader["id"],
-                        LetterId = letterId,
-                        FileName = (string)reader["file_name"],
-                        Extention = (string)reader["extention"],
-                        Hash = (string)reader["hash"],
-                        Size = (long)reader["size"]
-                    });
+                    command.Parameters.AddWithValue("@letter_id", letterId);
+                    using (var reader = command.ExecuteReader())
+                        while (reader.Read())
+                        {
+                            // LetterId is taken from the argument because the WHERE clause guarantees it
+                            // matches the row.
+                            fileDms.Add(new FileDm
+                            {
+                                Id = (long)reader["id"],
+                                LetterId = letterId,
+                                FileName = (string)reader["file_name"],
+                                Extention = (string)reader["extention"],
+                                Hash = (string)reader["hash"],
+                                Size = (long)reader["size"]
+                            });
+                        }
                 }
                 return true;
             }
