@@ -21,28 +21,28 @@ namespace QuickMail.BusinessLogic
         /// </summary>
         private static string ComputeHash()
         {
-            var search = new ManagementObjectSearcher("SELECT * FROM Win32_BaseBoard");
-            var information = search.Get();
-
             var serialNumber = string.Empty;
-            foreach (var o in information)
-            {
-                var obj = (ManagementObject) o;
-                var value = obj["SerialNumber"];
+            using (var search = new ManagementObjectSearcher("SELECT * FROM Win32_BaseBoard"))
+            using (var information = search.Get())
+                foreach (var o in information)
+                {
+                    var obj = (ManagementObject) o;
+                    var value = obj["SerialNumber"];
 
-                // Boards without a serial are skipped; if none has one, the key is derived from an
-                // empty string.
-                if (value == null) continue;
+                    // Boards without a serial are skipped; if none has one, the key is derived from an
+                    // empty string.
+                    if (value == null) continue;
 
-                var sha = SHA256.Create();
-                
-                var inputBytes = Encoding.UTF8.GetBytes(value + Salt);
-                var hash = sha.ComputeHash(inputBytes);
-                // step 2, convert byte array to hex string
-                serialNumber = BitConverter.ToString(hash).Replace("-", String.Empty);
-                // Only the first board with a serial counts, so the key stays stable across calls.
-                break;
-            }
+                    using (var sha = SHA256.Create())
+                    {
+                        var inputBytes = Encoding.UTF8.GetBytes(value + Salt);
+                        var hash = sha.ComputeHash(inputBytes);
+                        // step 2, convert byte array to hex string
+                        serialNumber = BitConverter.ToString(hash).Replace("-", String.Empty);
+                    }
+                    // Only the first board with a serial counts, so the key stays stable across calls.
+                    break;
+                }
 
             return serialNumber;
         }

@@ -73,11 +73,11 @@ namespace QuickMail.BusinessLogic
         public static string[] GetFiles(RuleVm ruleVm)
         {
             var files = Directory.GetFiles(ruleVm.DirectoryPath);
-            if (files.Any(filePath => Path.GetExtension(filePath) == ".lnk"))
+            if (files.Any(filePath => string.Equals(Path.GetExtension(filePath), ".lnk", StringComparison.OrdinalIgnoreCase)))
             {
                 StaticFields.Logger.Warn(" -- {0}.{1} -- {2}", typeof(EnvironmentWorker).FullName, MethodBase.GetCurrentMethod().Name, "You can not send the labels in the mail.");
                 RemoveFiles(from filePath in files
-                            where Path.GetExtension(filePath) == ".lnk"
+                            where string.Equals(Path.GetExtension(filePath), ".lnk", StringComparison.OrdinalIgnoreCase)
                             select filePath);
                 // The folder is read again after deletion, so shortcuts that could not be deleted
                 // are still returned.
@@ -109,7 +109,7 @@ namespace QuickMail.BusinessLogic
         {
             try
             {
-                using (File.Open(filePath, FileMode.Open)) { }
+                using (File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.None)) { }
             }
             catch (IOException e)
             {

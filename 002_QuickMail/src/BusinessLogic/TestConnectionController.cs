@@ -47,11 +47,15 @@ namespace QuickMail.BusinessLogic
 
     public void RunTestConntection()
     {
-      // A worker still running from an earlier test cannot be restarted, so its handlers are
-      // detached and a fresh worker takes its place; the old one keeps running but can no longer
-      // report.
+      // Each test starts from failed results, so a timeout never reports an earlier run's success.
+      IncomingTestResult = OutgoingTestResult = false;
+
+      // A worker still running from an earlier test cannot be restarted, so it is cancelled, its
+      // handlers are detached and a fresh worker takes its place; the old one keeps running but can
+      // no longer report or write the results.
       if (ConnectBgw.IsBusy)
       {
+        ConnectBgw.CancelAsync();
         ConnectBgw.DoWork -= ConnectBgwOnDoWork;
         ConnectBgw.RunWorkerCompleted -= ConnectBgwOnRunWorkerCompleted;
         ConnectBgw.Dispose();
@@ -74,6 +78,11 @@ namespace QuickMail.BusinessLogic
 
     private void ConnectBgwOnDoWork(object sender, DoWorkEventArgs doWorkEventArgs)
     {
+      // A worker cancelled by a timeout or by a newer test writes no results, so they stay those of
+      // the current run.
+      var worker = (BackgroundWorker) sender;
+      bool incomingResult;
+
       // Server type 0 is the first combo item (IMAP); any other index is treated as POP3.
       if (Settings.Default.GetServerType == 0)
       {
@@ -85,7 +94,7 @@ namespace QuickMail.BusinessLogic
                               Password = CryptWorker.Decrypt(Settings.Default.GetPassword),
                               Ssl = Settings.Default.GetUseSsl
                             })
-          IncomingTestResult = TestConnectionWorker.ImapTestConnection(imapClient);
+          incomingResult = TestConnectionWorker.ImapTestConnection(imapClient);
       }
       else
       {
@@ -97,8 +106,9 @@ namespace QuickMail.BusinessLogic
                               Password = CryptWorker.Decrypt(Settings.Default.GetPassword),
                               Ssl = Settings.Default.GetUseSsl
                             })
-          IncomingTestResult = TestConnectionWorker.Pop3TestConnection(pop3Client);
+          incomingResult = TestConnectionWorker.Pop3TestConnection(pop3Client);
       }
+      if (!worker.CancellationPending) IncomingTestResult = incomingResult;
       
       // The outgoing test always runs after the incoming one, so both share the same ten-second
       // budget.
@@ -111,7 +121,10 @@ namespace QuickMail.BusinessLogic
                             UserName = Settings.Default.SendEmail,
                             Password = CryptWorker.Decrypt(Settings.Default.SendPassword)
                           })
-        OutgoingTestResult = TestConnectionWorker.SmtpTestConnection(smtpClient);
+      {
+        var outgoingResult = TestConnectionWorker.SmtpTestConnection(smtpClient);
+        if (!worker.CancellationPending) OutgoingTestResult = outgoingResult;
+      }
     }
 
     /// <summary>
@@ -136,8 +149,8 @@ namespace QuickMail.BusinessLogic
     /// </summary>
     private void ConnecTimerOnTick(object sender, System.EventArgs eventArgs)
     {
-      // CancelAsync only sets a flag; the work does not check it, so the connection attempts go on
-      // in the background.
+      // CancelAsync only sets a flag; the work checks it only before writing a result, so the
+      // connection attempts go on in the background.
       ConnectBgw.CancelAsync();
 
       ConnectBgw.DoWork -= ConnectBgwOnDoWork;
@@ -146,8 +159,7 @@ namespace QuickMail.BusinessLogic
       ConnecTimer.Tick -= ConnecTimerOnTick;
       ConnecTimer.Stop();
 
-      // Results not yet written by the worker are reported as they stand, which is false for a
-      // first run.
+      // Results not yet written by the worker are reported as they stand, which is false.
       if (TestConnectionComplete != null)
         TestConnectionComplete(IncomingTestResult, OutgoingTestResult);
     }

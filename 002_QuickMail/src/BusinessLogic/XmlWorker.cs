@@ -32,7 +32,7 @@ namespace QuickMail.BusinessLogic
             {
                 // FileMode.Open throws when the file is missing; the catch turns that into a
                 // default LanguageXml.
-                using (var fs = new FileStream(path, FileMode.Open))
+                using (var fs = new FileStream(path, FileMode.Open, FileAccess.Read))
                 {
                     var serializer = new XmlSerializer(typeof(LanguageXml));
                     return (LanguageXml)serializer.Deserialize(fs);

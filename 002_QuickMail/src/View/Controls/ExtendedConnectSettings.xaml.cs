@@ -211,14 +211,15 @@ namespace QuickMail.View.Controls
       SaveSettings();
       ShowWaitStatus();
 
-      // Each click adds another subscription that is never removed, so later completions call this
-      // handler once per earlier click.
+      // Subscribed per test and removed in OnTestConnectionComplete, so each completion runs this
+      // handler once and the shared controller does not hold the control.
       _tcController.TestConnectionComplete += OnTestConnectionComplete;
       _tcController.RunTestConntection();
     }
 
     private void OnTestConnectionComplete(bool incomingResult, bool outgoingResult)
     {
+      _tcController.TestConnectionComplete -= OnTestConnectionComplete;
       ShowIncomingStatus(incomingResult);
       ShowOutgoingStatus(outgoingResult);
       // The button is enabled again only here, which keeps a second test from starting while one

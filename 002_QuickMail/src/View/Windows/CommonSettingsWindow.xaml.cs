@@ -49,7 +49,7 @@ namespace QuickMail.View.Windows
             int period;
             // Both checks stop at the first invalid field, highlighting and focusing it, so
             // nothing is saved until every field passes.
-            if (!int.TryParse(PariodTextBox.Text, out period) || period < 30)
+            if (!int.TryParse(PariodTextBox.Text, out period) || period < 30 || period > int.MaxValue / 1000)
             {
                 PariodTextBox.Background = StaticFields.ErrorColorBrush;
                 PariodTextBox.Focus();

@@ -226,19 +226,21 @@ namespace QuickMail.View.Windows
 
         private void BrowseFolder_OnClick(object sender, RoutedEventArgs e)
         {
-            var folderDialog = new System.Windows.Forms.FolderBrowserDialog();
-            if (folderDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            using (var folderDialog = new System.Windows.Forms.FolderBrowserDialog())
             {
-                PathTextBox.Text = folderDialog.SelectedPath;
-
-                // Fill in a title from the folder name only when the title is empty, so a typed
-                // title is kept; for a root such as a bare drive the file name is empty.
-                if (string.IsNullOrEmpty(TitleTextBox.Text.Trim()))
+                if (folderDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    TitleTextBox.Text = Path.GetFileName(folderDialog.SelectedPath);
-                }
+                    PathTextBox.Text = folderDialog.SelectedPath;
 
-                TitleTextBox.Focus();
+                    // Fill in a title from the folder name only when the title is empty, so a typed
+                    // title is kept; for a root such as a bare drive the file name is empty.
+                    if (string.IsNullOrEmpty(TitleTextBox.Text.Trim()))
+                    {
+                        TitleTextBox.Text = Path.GetFileName(folderDialog.SelectedPath);
+                    }
+
+                    TitleTextBox.Focus();
+                }
             }
         }
 
