@@ -280,10 +280,9 @@ namespace DbWorker.AccessModels
         }
 
         /// <summary>
-        /// Deletes by rule id despite the parameter name; subrules pointing at it are not removed
-        /// here.
+        /// Subrules pointing at the rule are not removed here.
         /// </summary>
-        public bool Delete(long letterId)
+        public bool Delete(long ruleId)
         {
             try
             {
@@ -295,7 +294,7 @@ namespace DbWorker.AccessModels
                 var command = new SQLiteCommand("DELETE FROM folder_rule WHERE id = @id;", _connection);
                 using (command)
                 {
-                    command.Parameters.AddWithValue("@id", letterId);
+                    command.Parameters.AddWithValue("@id", ruleId);
                     // Returns true even when no row matched.
                     command.ExecuteNonQuery();
                 }

@@ -139,7 +139,7 @@ namespace QuickMail.BusinessLogic
             }
             catch (Exception ex)
             {
-                StaticFields.Logger.Warn(" -- {0}.{1} -- {2}", typeof(EnvironmentWorker).FullName, MethodBase.GetCurrentMethod().Name, ex.Message);
+                StaticFields.Logger.Warn(" -- {0}.{1} -- {2}", typeof(CryptWorker).FullName, MethodBase.GetCurrentMethod().Name, ex.Message);
                 return string.Empty;
             }
         }

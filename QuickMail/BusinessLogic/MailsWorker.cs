@@ -127,9 +127,9 @@ namespace QuickMail.BusinessLogic
                         {
                             foreach (ImapFolder folder in folders)
                             {
-                                var fddd = client.SelectFolder(folder.Name);
+                                var selectedFolder = client.SelectFolder(folder.Name);
                                 _tempImapFolders.Add(folder);
-                                _tempImapFolders[_tempImapFolders.Count - 1].MailCount = fddd.MailCount;
+                                _tempImapFolders[_tempImapFolders.Count - 1].MailCount = selectedFolder.MailCount;
                             }
                             return result;
                         }
@@ -139,20 +139,20 @@ namespace QuickMail.BusinessLogic
                             // Folders beyond the first snapshot are never checked, because the
                             // snapshot is only built while it is empty.
                             if (i >= _tempImapFolders.Count) break;
-                            var fdd = client.SelectFolder(folders[i].Name);
-                            if (fdd.MailCount > _tempImapFolders[i].MailCount)
+                            var selectedFolder = client.SelectFolder(folders[i].Name);
+                            if (selectedFolder.MailCount > _tempImapFolders[i].MailCount)
                             {
                                 // GetMessage reads from the folder just selected. With 5 stored
                                 // and 7 now, messages 6 and 7 are fetched.
-                                for (int j = _tempImapFolders[i].MailCount + 1; j <= fdd.MailCount; j++)
+                                for (int j = _tempImapFolders[i].MailCount + 1; j <= selectedFolder.MailCount; j++)
                                 {
                                     result.Add(client.GetMessage(j));
                                 }
-                                _tempImapFolders[i].MailCount = fdd.MailCount;
+                                _tempImapFolders[i].MailCount = selectedFolder.MailCount;
                             }
                             else
                             {
-                                _tempImapFolders[i].MailCount = fdd.MailCount;
+                                _tempImapFolders[i].MailCount = selectedFolder.MailCount;
                             }
                         }
                     }

@@ -15,7 +15,7 @@ namespace QuickMail.BusinessLogic
     /// The WinForms timer raises Tick on the thread that started it, so the ten-second timeout and
     /// its completion event arrive on the UI thread.
     /// </summary>
-    private readonly Timer ConnecTimer = new Timer { Interval = 10000 };
+    private readonly Timer ConnectTimer = new Timer { Interval = 10000 };
     private BackgroundWorker ConnectBgw = new BackgroundWorker { WorkerSupportsCancellation = true };
 
     #endregion
@@ -45,7 +45,7 @@ namespace QuickMail.BusinessLogic
       return true;
     }
 
-    public void RunTestConntection()
+    public void RunTestConnection()
     {
       // Each test starts from failed results, so a timeout never reports an earlier run's success.
       IncomingTestResult = OutgoingTestResult = false;
@@ -67,8 +67,8 @@ namespace QuickMail.BusinessLogic
       ConnectBgw.RunWorkerAsync();
 
       // Tick is detached again in both completion paths, so each run adds exactly one handler.
-      ConnecTimer.Tick += ConnecTimerOnTick;
-      ConnecTimer.Start();
+      ConnectTimer.Tick += ConnectTimerOnTick;
+      ConnectTimer.Start();
     }
 
     #endregion
@@ -136,8 +136,8 @@ namespace QuickMail.BusinessLogic
       ConnectBgw.DoWork -= ConnectBgwOnDoWork;
       ConnectBgw.RunWorkerCompleted -= ConnectBgwOnRunWorkerCompleted;
 
-      ConnecTimer.Tick -= ConnecTimerOnTick;
-      ConnecTimer.Stop();
+      ConnectTimer.Tick -= ConnectTimerOnTick;
+      ConnectTimer.Stop();
 
       if (TestConnectionComplete != null)
         TestConnectionComplete(IncomingTestResult, OutgoingTestResult);
@@ -147,7 +147,7 @@ namespace QuickMail.BusinessLogic
     /// On timeout the handlers are detached before reporting, so a late-finishing worker raises no
     /// second completion.
     /// </summary>
-    private void ConnecTimerOnTick(object sender, System.EventArgs eventArgs)
+    private void ConnectTimerOnTick(object sender, System.EventArgs eventArgs)
     {
       // CancelAsync only sets a flag; the work checks it only before writing a result, so the
       // connection attempts go on in the background.
@@ -156,8 +156,8 @@ namespace QuickMail.BusinessLogic
       ConnectBgw.DoWork -= ConnectBgwOnDoWork;
       ConnectBgw.RunWorkerCompleted -= ConnectBgwOnRunWorkerCompleted;
 
-      ConnecTimer.Tick -= ConnecTimerOnTick;
-      ConnecTimer.Stop();
+      ConnectTimer.Tick -= ConnectTimerOnTick;
+      ConnectTimer.Stop();
 
       // Results not yet written by the worker are reported as they stand, which is false.
       if (TestConnectionComplete != null)

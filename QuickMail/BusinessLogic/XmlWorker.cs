@@ -22,7 +22,7 @@ namespace QuickMail.BusinessLogic
             }
             catch (Exception ex)
             {
-                StaticFields.Logger.Warn(" -- {0}.{1} -- {2}", typeof(EnvironmentWorker).FullName, MethodBase.GetCurrentMethod().Name, ex.Message);
+                StaticFields.Logger.Warn(" -- {0}.{1} -- {2}", typeof(XmlWorker).FullName, MethodBase.GetCurrentMethod().Name, ex.Message);
             }
         }
 
@@ -40,7 +40,7 @@ namespace QuickMail.BusinessLogic
             }
             catch (Exception ex)
             {
-                StaticFields.Logger.Warn(" -- {0}.{1} -- {2}", typeof(EnvironmentWorker).FullName, MethodBase.GetCurrentMethod().Name, ex.Message);
+                StaticFields.Logger.Warn(" -- {0}.{1} -- {2}", typeof(XmlWorker).FullName, MethodBase.GetCurrentMethod().Name, ex.Message);
                 // Callers always get an object back, never null, even when the file cannot be read
                 // or parsed.
                 return new LanguageXml();

@@ -2,7 +2,7 @@ namespace QuickMail.DataModels
 {
     /// <summary>
     /// Outgoing authentication as stored in Settings.SendAutinfecationType: the index of
-    /// SendAutinfecationTypeComboBox, then the modes that the combo box doesn't offer.
+    /// SendAuthenticationTypeComboBox, then the modes that the combo box doesn't offer.
     /// </summary>
     public enum AuthenticateTypes
     {

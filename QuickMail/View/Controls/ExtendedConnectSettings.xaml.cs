@@ -79,7 +79,7 @@ namespace QuickMail.View.Controls
       SendServerTextBox.Text = Settings.Default.SendServer;
       SendPortTextBox.Text = Settings.Default.SendPort.ToString(CultureInfo.InvariantCulture);
       SendCryptTypeComboBox.SelectedIndex = Settings.Default.SendCryptType;
-      SendAutinfecationTypeComboBox.SelectedIndex = Settings.Default.SendAutinfecationType;
+      SendAuthenticationTypeComboBox.SelectedIndex = Settings.Default.SendAutinfecationType;
       SendEmailTextBox.Text = Settings.Default.SendEmail;
       SendPasswordBox.Password = CryptWorker.Decrypt(Settings.Default.SendPassword);
     }
@@ -103,7 +103,7 @@ namespace QuickMail.View.Controls
       Settings.Default.SendServer = SendServerTextBox.Text.Trim();
       Settings.Default.SendPort = UInt16.Parse(SendPortTextBox.Text.Trim());
       Settings.Default.SendCryptType = SendCryptTypeComboBox.SelectedIndex;
-      Settings.Default.SendAutinfecationType = SendAutinfecationTypeComboBox.SelectedIndex;
+      Settings.Default.SendAutinfecationType = SendAuthenticationTypeComboBox.SelectedIndex;
       Settings.Default.SendEmail = SendEmailTextBox.Text.Trim();
       Settings.Default.SendPassword = CryptWorker.Encrypt(SendPasswordBox.Password);
       Settings.Default.Save();
@@ -123,8 +123,7 @@ namespace QuickMail.View.Controls
       }
 
       // A port of 0 parses here, even though CheckConnectSettings treats a zero port as unset.
-      UInt16 val;
-      if (!UInt16.TryParse(GetPortTextBox.Text.Trim(), out val))
+      if (!UInt16.TryParse(GetPortTextBox.Text.Trim(), out _))
       {
         GetPortTextBox.Background = StaticFields.ErrorColorBrush;
         result = false;
@@ -141,8 +140,7 @@ namespace QuickMail.View.Controls
         SendServerTextBox.Background = StaticFields.ErrorColorBrush;
         result = false;
       }
-      UInt16 val2;
-      if (!UInt16.TryParse(SendPortTextBox.Text.Trim(), out val2))
+      if (!UInt16.TryParse(SendPortTextBox.Text.Trim(), out _))
       {
         SendPortTextBox.Background = StaticFields.ErrorColorBrush;
         // Focus moves to each failing outgoing field in turn, so the last one that failed keeps
@@ -214,7 +212,7 @@ namespace QuickMail.View.Controls
       // Subscribed per test and removed in OnTestConnectionComplete, so each completion runs this
       // handler once and the shared controller does not hold the control.
       _tcController.TestConnectionComplete += OnTestConnectionComplete;
-      _tcController.RunTestConntection();
+      _tcController.RunTestConnection();
     }
 
     private void OnTestConnectionComplete(bool incomingResult, bool outgoingResult)

@@ -71,7 +71,7 @@ namespace QuickMail.View.Controls
             }
             FromTextBlock.Text = letterVm.From;
             ToTextBlock.Text = letterVm.To;
-            SubjecTextBlock.Text = letterVm.Subject;
+            SubjectTextBlock.Text = letterVm.Subject;
           
             // Clearing first means calling Load again does not duplicate the attachment buttons.
             AttachmentsStackPanel.Children.Clear();

@@ -23,7 +23,7 @@ namespace QuickMail.View.Windows
             SetCurrentTranslate();
             // Converts the stored milliseconds and bytes back into whole seconds and megabytes;
             // integer division drops any remainder.
-            PariodTextBox.Text = (Settings.Default.CheckFoldersPeriod/1000).ToString(CultureInfo.InvariantCulture);
+            PeriodTextBox.Text = (Settings.Default.CheckFoldersPeriod/1000).ToString(CultureInfo.InvariantCulture);
             MaxLetterSizeTextBox.Text = (Settings.Default.MailSize/1048576).ToString(CultureInfo.InvariantCulture);
             ShowNotificationsCheckBox.IsChecked = Settings.Default.ShowNotifications;
             SignedLettersTextBox.Text = Settings.Default.SignedLetters;
@@ -34,7 +34,7 @@ namespace QuickMail.View.Windows
             Title = StaticFields.Lang.CommonSettingsWindow.Title;
             SelectLangTextBlock.Text = StaticFields.Lang.CommonSettingsWindow.SelectLang;
             PeriodTextBlock.Text = StaticFields.Lang.CommonSettingsWindow.Period;
-            PariodTextBox.ToolTip = StaticFields.Lang.CommonSettingsWindow.PeriodTt;
+            PeriodTextBox.ToolTip = StaticFields.Lang.CommonSettingsWindow.PeriodTt;
             MaxLetterSizeTextBlock.Text = StaticFields.Lang.CommonSettingsWindow.MaxLetterSize;
             MaxLetterSizeTextBox.ToolTip = StaticFields.Lang.CommonSettingsWindow.MaxLetterSizeTt;
             ShowNotificationsTextBlock.Text = StaticFields.Lang.CommonSettingsWindow.ShowNotifications;
@@ -49,10 +49,10 @@ namespace QuickMail.View.Windows
             int period;
             // Both checks stop at the first invalid field, highlighting and focusing it, so
             // nothing is saved until every field passes.
-            if (!int.TryParse(PariodTextBox.Text, out period) || period < 30 || period > int.MaxValue / 1000)
+            if (!int.TryParse(PeriodTextBox.Text, out period) || period < 30 || period > int.MaxValue / 1000)
             {
-                PariodTextBox.Background = StaticFields.ErrorColorBrush;
-                PariodTextBox.Focus();
+                PeriodTextBox.Background = StaticFields.ErrorColorBrush;
+                PeriodTextBox.Focus();
                 return;
             }
             int maxSize;

@@ -15,8 +15,8 @@ namespace QuickMail.View.Windows
         /// Built once in the constructor because it needs the controller; the other three views are
         /// reused across every mode switch, so their fields keep what the user typed.
         /// </summary>
-        private readonly ExtendedConnectSettings _ecs;
-        private readonly StandartConnectSettings _scs = new StandartConnectSettings();
+        private readonly ExtendedConnectSettings _extendedConnectSettings;
+        private readonly StandartConnectSettings _standartConnectSettings = new StandartConnectSettings();
         private readonly WaitConnect _waitConnect = new WaitConnect();
         private readonly SuccessConnect _successConnect = new SuccessConnect();
         private readonly TestConnectionController _tcController;
@@ -47,7 +47,7 @@ namespace QuickMail.View.Windows
             CancelButton.Content = Lang.ConnectSettingsWindow.Cancel;
 
             _tcController = tcController;
-            _ecs = new ExtendedConnectSettings(tcController);
+            _extendedConnectSettings = new ExtendedConnectSettings(tcController);
             SwitchToStandartMode();
         }
 
@@ -90,8 +90,8 @@ namespace QuickMail.View.Windows
             SwitchModeButton.Content = Lang.ConnectSettingsWindow.ExtendedSetup;
             AcceptButton.Content = Lang.ConnectSettingsWindow.Next;
 
-            _scs.LoadSettings();
-            ConnectContentPresenter.Content = _scs;
+            _standartConnectSettings.LoadSettings();
+            ConnectContentPresenter.Content = _standartConnectSettings;
             _currentState = StateEnum.Standart;
         }
 
@@ -104,10 +104,10 @@ namespace QuickMail.View.Windows
             {
                 // Detection only runs when the standard fields pass their check; otherwise the
                 // manual form loads whatever is saved.
-                if (_scs.CheckingFields())
+                if (_standartConnectSettings.CheckingFields())
                 {
-                    ConnectionSetupWorker.DetectServer(string.Empty, _scs.EmailTextBox.Text.Trim(),
-                                                        _scs.UserPasswordBox.Password);
+                    ConnectionSetupWorker.DetectServer(string.Empty, _standartConnectSettings.EmailTextBox.Text.Trim(),
+                                                        _standartConnectSettings.UserPasswordBox.Password);
 
                 }
             }
@@ -116,14 +116,14 @@ namespace QuickMail.View.Windows
             AcceptButton.Content = Lang.ConnectSettingsWindow.Apply;
 
             // LoadSettings runs after detection so the manual form shows the detected servers.
-            _ecs.LoadSettings();
-            ConnectContentPresenter.Content = _ecs;
+            _extendedConnectSettings.LoadSettings();
+            ConnectContentPresenter.Content = _extendedConnectSettings;
             _currentState = StateEnum.Extention;
         }
 
         private void SwitchToWaitConnect()
         {
-            if (!_scs.CheckingFields()) return;
+            if (!_standartConnectSettings.CheckingFields()) return;
             ConnectContentPresenter.Content = _waitConnect;
             _currentState = StateEnum.Wait;
 
@@ -133,13 +133,13 @@ namespace QuickMail.View.Windows
 
             // The test runs whether or not detection succeeds; on failure it tests the saved
             // settings and the result moves the user to manual mode.
-            if (ConnectionSetupWorker.DetectServer(string.Empty, _scs.EmailTextBox.Text.Trim(), _scs.UserPasswordBox.Password))
+            if (ConnectionSetupWorker.DetectServer(string.Empty, _standartConnectSettings.EmailTextBox.Text.Trim(), _standartConnectSettings.UserPasswordBox.Password))
             {
-                _tcController.RunTestConntection();
+                _tcController.RunTestConnection();
                 return;
             }
 
-            _tcController.RunTestConntection();
+            _tcController.RunTestConnection();
         }
 
         private void OnTestConnectionComplete(bool incomingResult, bool outgoingResult)
@@ -159,8 +159,8 @@ namespace QuickMail.View.Windows
             // Any failure, incoming or outgoing, opens manual mode with both results shown, so the
             // user sees which side failed.
             SwitchToExtendedMode();
-            _ecs.ShowIncomingStatus(incomingResult);
-            _ecs.ShowOutgoingStatus(outgoingResult);
+            _extendedConnectSettings.ShowIncomingStatus(incomingResult);
+            _extendedConnectSettings.ShowOutgoingStatus(outgoingResult);
         }
 
         private void SwitchToSuccessConnect()
@@ -173,8 +173,8 @@ namespace QuickMail.View.Windows
         private void ExtendedApplySettings()
         {
             // Nothing is saved and the window stays open while a field is invalid.
-            if (!_ecs.CheckingFields()) return;
-            _ecs.SaveSettings();
+            if (!_extendedConnectSettings.CheckingFields()) return;
+            _extendedConnectSettings.SaveSettings();
             DialogResult = true;
         }
     }

@@ -66,7 +66,7 @@ namespace QuickMail.View.Windows
         /// This defaults to Wait (0), so the first SetCurrentTranslate shows the waiting text
         /// before any status is set.
         /// </summary>
-        private CurrentConnectionStatus _ccs;
+        private CurrentConnectionStatus _connectionStatus;
 
         #endregion
 
@@ -224,9 +224,9 @@ namespace QuickMail.View.Windows
             HideMenuItem.Header = StaticFields.Lang.TaskbarIconMenu.Hide;
             ExitMenuItem.Header = StaticFields.Lang.TaskbarIconMenu.Exit;
 
-            // The text is rebuilt from _ccs, so after a language change the status line matches
-            // the current connection state. The image is left as it is.
-            switch (_ccs)
+            // The text is rebuilt from _connectionStatus, so after a language change the status line
+            // matches the current connection state. The image is left as it is.
+            switch (_connectionStatus)
             {
                 case CurrentConnectionStatus.Wait:
                     StatusTextBlock.Text = StaticFields.Lang.MainWindow.Status.WaitConnect;
@@ -270,13 +270,13 @@ namespace QuickMail.View.Windows
             }
 
             // The status is kept so SetCurrentTranslate can redo the text after a language change.
-            _ccs = status;
+            _connectionStatus = status;
         }
 
         private void OnTestConnectionComplete(bool incomingResult, bool outgoingResult)
         {
             // The handler unsubscribes itself before anything else, so one test run gives one
-            // reply. Every caller subscribes again before each RunTestConntection, so handlers do
+            // reply. Every caller subscribes again before each RunTestConnection, so handlers do
             // not pile up when settings are opened many times.
             _tcController.TestConnectionComplete -= OnTestConnectionComplete;
             if (incomingResult && outgoingResult)
@@ -296,7 +296,7 @@ namespace QuickMail.View.Windows
             if (_tcController.CheckConnectSettings())
             {                
                 _tcController.TestConnectionComplete += OnTestConnectionComplete;
-                _tcController.RunTestConntection();
+                _tcController.RunTestConnection();
             }
             else
             {
@@ -353,7 +353,7 @@ namespace QuickMail.View.Windows
                 // This uses a separate handler from OnTestConnectionComplete because this path
                 // also has to close the progress dialog and report the outcome.
                 _tcController.TestConnectionComplete += OnTestConnectionCompleteAsync;
-                _tcController.RunTestConntection();
+                _tcController.RunTestConnection();
             }         
         }
 
@@ -420,21 +420,21 @@ namespace QuickMail.View.Windows
             // OnTestConnectionComplete after a successful test, so it stays stopped if the dialog
             // is cancelled.
             _mailsController.StopCheckMails();
-            var connectSetiingsWindow = new ConnectSettingsWindow(_tcController) { Owner = this };
-            var dialogResult = connectSetiingsWindow.ShowDialog();
+            var connectSettingsWindow = new ConnectSettingsWindow(_tcController) { Owner = this };
+            var dialogResult = connectSettingsWindow.ShowDialog();
 
             if (dialogResult == true)
             {
                 SetConnectionStatus(CurrentConnectionStatus.Wait);
                 _tcController.TestConnectionComplete += OnTestConnectionComplete;
-                _tcController.RunTestConntection();
+                _tcController.RunTestConnection();
             }
         }
 
         private void CommonSettings_OnClick(object sender, RoutedEventArgs e)
         {
-            var commonSetiingsWindow = new CommonSettingsWindow() { Owner = this };
-            var dialogResult = commonSetiingsWindow.ShowDialog();
+            var commonSettingsWindow = new CommonSettingsWindow() { Owner = this };
+            var dialogResult = commonSettingsWindow.ShowDialog();
 
             if (dialogResult == true)
             {
@@ -449,8 +449,8 @@ namespace QuickMail.View.Windows
 
         private void About_OnClick(object sender, RoutedEventArgs e)
         {
-            var comparerWindow = new AboutWindow() { Owner = this };
-            comparerWindow.ShowDialog();
+            var aboutWindow = new AboutWindow() { Owner = this };
+            aboutWindow.ShowDialog();
         }
 
         private void SearchTextBox_OnTextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)

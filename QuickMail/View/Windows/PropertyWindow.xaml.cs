@@ -23,7 +23,7 @@ namespace QuickMail.View.Windows
         /// their typed values.
         /// </summary>
         private readonly SendControl _sendControl = new SendControl();
-        private readonly ReceiveControl _getControl = new ReceiveControl();
+        private readonly ReceiveControl _receiveControl = new ReceiveControl();
 
         /// <summary> Constructor for New Rule </summary>
         public PropertyWindow()
@@ -96,11 +96,11 @@ namespace QuickMail.View.Windows
                     break;
 
                 case Action.Receive:
-                    _getControl.MailFromTextBox.Text = ruleVm.Addresses;
+                    _receiveControl.MailFromTextBox.Text = ruleVm.Addresses;
                     // The replacement combo order must likewise match the ReplaceFile values.
-                    _getControl.ReplacementComboBox.SelectedIndex = (int)ruleVm.Replace;
-                    _getControl.FilesTypesTextBox.Text = ruleVm.FilesTypes;
-                    _getControl.SaveMessageCheckBox.IsChecked = ruleVm.SaveMessage;
+                    _receiveControl.ReplacementComboBox.SelectedIndex = (int)ruleVm.Replace;
+                    _receiveControl.FilesTypesTextBox.Text = ruleVm.FilesTypes;
+                    _receiveControl.SaveMessageCheckBox.IsChecked = ruleVm.SaveMessage;
                     break;
             }
         }
@@ -129,16 +129,16 @@ namespace QuickMail.View.Windows
                 CurrentRuleVm.MessageText = _sendControl.MessageTextBox.Text.Trim();
             }
 
-            if (Equals(ActionPresenter.Content, _getControl))
+            if (Equals(ActionPresenter.Content, _receiveControl))
             {
-                CurrentRuleVm.Addresses = _getControl.MailFromTextBox.Text.Trim();
-                CurrentRuleVm.AddressList = HelpWorker.DivideWords(_getControl.MailFromTextBox.Text.Trim());
-                CurrentRuleVm.FilesTypes = _getControl.FilesTypesTextBox.Text.Trim();
-                CurrentRuleVm.FilesTypeList = HelpWorker.DivideWords(_getControl.FilesTypesTextBox.Text.Trim());
-                CurrentRuleVm.Replace =  (ReplaceFile)_getControl.ReplacementComboBox.SelectedIndex;
+                CurrentRuleVm.Addresses = _receiveControl.MailFromTextBox.Text.Trim();
+                CurrentRuleVm.AddressList = HelpWorker.DivideWords(_receiveControl.MailFromTextBox.Text.Trim());
+                CurrentRuleVm.FilesTypes = _receiveControl.FilesTypesTextBox.Text.Trim();
+                CurrentRuleVm.FilesTypeList = HelpWorker.DivideWords(_receiveControl.FilesTypesTextBox.Text.Trim());
+                CurrentRuleVm.Replace =  (ReplaceFile)_receiveControl.ReplacementComboBox.SelectedIndex;
                 // GetValueOrDefault already returns false for an indeterminate state, so this is
                 // true only when the box is checked.
-                CurrentRuleVm.SaveMessage = _getControl.SaveMessageCheckBox.IsChecked.GetValueOrDefault() && _getControl.SaveMessageCheckBox.IsChecked.HasValue;
+                CurrentRuleVm.SaveMessage = _receiveControl.SaveMessageCheckBox.IsChecked.GetValueOrDefault() && _receiveControl.SaveMessageCheckBox.IsChecked.HasValue;
             }
         }
 
@@ -153,7 +153,7 @@ namespace QuickMail.View.Windows
             // from an earlier try don't linger.
             PathTextBox.Background =
                 TitleTextBox.Background =
-                _getControl.MailFromTextBox.Background =
+                _receiveControl.MailFromTextBox.Background =
                 _sendControl.MailToTextBox.Background =
                 _sendControl.SubjectTextBox.Background =
                     StaticFields.NormalColorBrush;
@@ -204,19 +204,19 @@ namespace QuickMail.View.Windows
             }
 
             // For None no action field is checked.
-            if (Equals(ActionPresenter.Content, _getControl))
+            if (Equals(ActionPresenter.Content, _receiveControl))
             {
-                if (string.IsNullOrEmpty(_getControl.MailFromTextBox.Text.Trim()))
+                if (string.IsNullOrEmpty(_receiveControl.MailFromTextBox.Text.Trim()))
                 {
-                    _getControl.MailFromTextBox.Background = StaticFields.ErrorColorBrush;
-                    _getControl.MailFromTextBox.Focus();
+                    _receiveControl.MailFromTextBox.Background = StaticFields.ErrorColorBrush;
+                    _receiveControl.MailFromTextBox.Focus();
                     navigate = false;
                 }
 
-                if (HelpWorker.DivideWords(_getControl.MailFromTextBox.Text.Trim()).Any(tempAddress => !HelpWorker.IsValidMail(tempAddress)))
+                if (HelpWorker.DivideWords(_receiveControl.MailFromTextBox.Text.Trim()).Any(tempAddress => !HelpWorker.IsValidMail(tempAddress)))
                 {
-                    _getControl.MailFromTextBox.Background = StaticFields.ErrorColorBrush;
-                    _getControl.MailFromTextBox.Focus();
+                    _receiveControl.MailFromTextBox.Background = StaticFields.ErrorColorBrush;
+                    _receiveControl.MailFromTextBox.Focus();
                     navigate = false;
                 }
             }
@@ -257,7 +257,7 @@ namespace QuickMail.View.Windows
                     break;
 
                 case (int)Action.Receive:
-                    ActionPresenter.Content = _getControl;
+                    ActionPresenter.Content = _receiveControl;
                     break;
             }
         }
