@@ -24,9 +24,8 @@ namespace QuickMail.BusinessLogic
             var serialNumber = string.Empty;
             using (var search = new ManagementObjectSearcher("SELECT * FROM Win32_BaseBoard"))
             using (var information = search.Get())
-                foreach (var o in information)
+                foreach (ManagementObject obj in information)
                 {
-                    var obj = (ManagementObject) o;
                     var value = obj["SerialNumber"];
 
                     // Boards without a serial are skipped; if none has one, the key is derived from an
@@ -37,7 +36,7 @@ namespace QuickMail.BusinessLogic
                     {
                         var inputBytes = Encoding.UTF8.GetBytes(value + Salt);
                         var hash = sha.ComputeHash(inputBytes);
-                        // step 2, convert byte array to hex string
+                        // Convert the hash to a hex string
                         serialNumber = BitConverter.ToString(hash).Replace("-", String.Empty);
                     }
                     // Only the first board with a serial counts, so the key stays stable across calls.

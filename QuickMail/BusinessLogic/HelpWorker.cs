@@ -66,8 +66,6 @@ namespace QuickMail.BusinessLogic
             return buffer;
         }
 
-        #region Advantecture
-
         /// <summary>
         /// Uppercase hex MD5 of the file contents, 32 characters.
         /// </summary>
@@ -104,32 +102,32 @@ namespace QuickMail.BusinessLogic
                 case ".zip":
                 case ".tar":
                 case ".bz2":
-                    return new BitmapImage(new Uri("pack://application:,,,/QuickMail;component/" + "Resources/archive2-48w.png"));
+                    return new BitmapImage(new Uri("pack://application:,,,/QuickMail;component/Resources/archive2-48w.png"));
                 case ".txt":
                 case ".bat":
                 case ".cmd":
                 case ".xml":
-                    return new BitmapImage(new Uri("pack://application:,,,/QuickMail;component/" + "Resources/document-48w.png"));
+                    return new BitmapImage(new Uri("pack://application:,,,/QuickMail;component/Resources/document-48w.png"));
                 case ".pdf":
-                    return new BitmapImage(new Uri("pack://application:,,,/QuickMail;component/" + "Resources/pdf-48w.png"));
+                    return new BitmapImage(new Uri("pack://application:,,,/QuickMail;component/Resources/pdf-48w.png"));
                 case ".doc":
                 case ".docx":
-                    return new BitmapImage(new Uri("pack://application:,,,/QuickMail;component/" + "Resources/word_logo-48w.png"));
+                    return new BitmapImage(new Uri("pack://application:,,,/QuickMail;component/Resources/word_logo-48w.png"));
                 case ".xls":
                 case ".xlsx":
-                    return new BitmapImage(new Uri("pack://application:,,,/QuickMail;component/" + "Resources/excel_logo-48w.png"));
+                    return new BitmapImage(new Uri("pack://application:,,,/QuickMail;component/Resources/excel_logo-48w.png"));
                 case ".ppt":
                 case ".pptx":
-                    return new BitmapImage(new Uri("pack://application:,,,/QuickMail;component/" + "Resources/powerpoint_logo-48w.png"));
+                    return new BitmapImage(new Uri("pack://application:,,,/QuickMail;component/Resources/powerpoint_logo-48w.png"));
                 case ".pub":
-                    return new BitmapImage(new Uri("pack://application:,,,/QuickMail;component/" + "Resources/publisher-48w.png"));
+                    return new BitmapImage(new Uri("pack://application:,,,/QuickMail;component/Resources/publisher-48w.png"));
                 case ".mp3":
                 case ".wav":
                 case ".wma":
                 case ".aac":
                 case ".ac3":
                 case ".midi":
-                    return new BitmapImage(new Uri("pack://application:,,,/QuickMail;component/" + "Resources/audio_file-48w.png"));
+                    return new BitmapImage(new Uri("pack://application:,,,/QuickMail;component/Resources/audio_file-48w.png"));
                 case ".avi":
                 case ".mkv":
                 case ".flv":
@@ -137,9 +135,9 @@ namespace QuickMail.BusinessLogic
                 case ".mpg":
                 case ".wmv":
                 case ".mp4":
-                    return new BitmapImage(new Uri("pack://application:,,,/QuickMail;component/" + "Resources/video_file-48w.png"));
+                    return new BitmapImage(new Uri("pack://application:,,,/QuickMail;component/Resources/video_file-48w.png"));
                 default:
-                    return new BitmapImage(new Uri("pack://application:,,,/QuickMail;component/" + "Resources/file-48w.png"));
+                    return new BitmapImage(new Uri("pack://application:,,,/QuickMail;component/Resources/file-48w.png"));
             }
         }
 
@@ -213,7 +211,5 @@ namespace QuickMail.BusinessLogic
             XmlWorker.SerializeLang(path, new LanguageXml());
             return new LanguageXml();
         }
-
-        #endregion
     }
 }

@@ -25,15 +25,14 @@ namespace QuickMail.BusinessLogic
         {
             try
             {
-                var smpClient = new SmtpClient(Settings.Default.SendServer)
+                using (var client = new SmtpClient(Settings.Default.SendServer)
                     {
                         AuthenticateMode = HelpWorker.GetAuthenticateMode(),
                         EncryptedCommunication = HelpWorker.GetCryptType(),
                         Port = Settings.Default.SendPort,
                         UserName = Settings.Default.SendEmail,
                         Password = CryptWorker.Decrypt(Settings.Default.SendPassword)
-                    };
-                using (SmtpClient client = smpClient)
+                    })
                 {
                     if (!client.Authenticate())
                         return false;
@@ -62,15 +61,13 @@ namespace QuickMail.BusinessLogic
         /// </summary>
         public IEnumerable<MailMessage> Pop3CheckNewMails()
         {
-            var pop3 = new Pop3Client(Settings.Default.GetServer)
+            using (var client = new Pop3Client(Settings.Default.GetServer)
                 {
                     Port = Settings.Default.GetPort,
                     UserName = Settings.Default.GetEmail,
                     Password = CryptWorker.Decrypt(Settings.Default.GetPassword),
                     Ssl = Settings.Default.GetUseSsl
-                };
-
-            using (Pop3Client client = pop3)
+                })
             {
                 var result = new List<MailMessage>();
                 
@@ -108,15 +105,13 @@ namespace QuickMail.BusinessLogic
             var result = new List<MailMessage>();
             try
             {
-                var imapClient = new ImapClient(Settings.Default.GetServer)
+                using (var client = new ImapClient(Settings.Default.GetServer)
                     {
                         Port = Settings.Default.GetPort,
                         UserName = Settings.Default.GetEmail,
                         Password = CryptWorker.Decrypt(Settings.Default.GetPassword),
                         Ssl = Settings.Default.GetUseSsl
-                    };
-
-                using (ImapClient client = imapClient)
+                    })
                 {
                     if (client.Authenticate())
                     {

@@ -48,11 +48,7 @@ namespace QuickMail.DataModels
         public string About = "About program";
         public string RulesForFolders = "Rules of mail processing";
         public string ListOfMails = "List of letters";
-        /// <summary>
-        /// Field initialisers run before deserialization, so ToUpper only shapes the default; a
-        /// value read from a file is used as written.
-        /// </summary>
-        public string PropertyFolder = "PROPERTIES".ToUpper();
+        public string PropertyFolder = "PROPERTIES";
         public string PropertyFolderTt = "Properties of rule";
         public string DeleteFolder = "Delete rule";
         public string AddFolder = "Add rule";
@@ -63,9 +59,9 @@ namespace QuickMail.DataModels
         public string SubjectColumn = "Subject";
         public string AttachmentsColumn = "Attachments";
         public string DateColumn = "Date";
-        public string Next = "NEXT".ToUpper();
-        public string Previous = "PREVIOUS".ToUpper();
-        public string Delete = "DELETE".ToUpper();
+        public string Next = "NEXT";
+        public string Previous = "PREVIOUS";
+        public string Delete = "DELETE";
         /// <summary>
         /// Nested status bar texts, serialized as a child element of MainWindow.
         /// </summary>
@@ -231,8 +227,8 @@ namespace QuickMail.DataModels
         public string NotSent = "The letter has not been sent!";
         public string From = "From: ";
         public string To = "To: ";
-        public string ReadLetter = "READ LETTER".ToUpper();
-        public string OpenFolder = "OPEN FOLDER".ToUpper();
+        public string ReadLetter = "READ LETTER";
+        public string OpenFolder = "OPEN FOLDER";
     }
 
     /// <summary>

@@ -43,12 +43,11 @@ namespace QuickMail.ViewModels
     /// </summary>
     public LetterDm CreateDataModel()
     {
-      var dm = new LetterDm
+      return new LetterDm
       {
         Subject = Subject, From = From, To = To, LetterDate = LetterDate, Type = Type,
         Id = Id, RuleId = RuleId, Uid = Uid, MessageText = MessageText
       };
-      return dm;
     }
 
     /// <summary>

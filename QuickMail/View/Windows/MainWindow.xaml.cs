@@ -5,7 +5,6 @@ namespace QuickMail.View.Windows
     using System;
     using System.Threading.Tasks;
     using System.Windows;
-    using System.Windows.Forms;
     using System.Windows.Input;
     using MahApps.Metro.Controls;
     using MahApps.Metro.Controls.Dialogs;
@@ -14,7 +13,6 @@ namespace QuickMail.View.Windows
     using QuickMail.Properties;
     using QuickMail.View.Controls;
     using QuickMail.ViewModels;
-    using MessageBox = System.Windows.MessageBox;
 
     #endregion
 
@@ -408,10 +406,9 @@ namespace QuickMail.View.Windows
                     ColorScheme = this.MetroDialogOptions.ColorScheme
                 };
 
-            var defaultDialogResult = await this.ShowMessageAsync(StaticFields.Lang.WelcomeDialog.Title, StaticFields.Lang.WelcomeDialog.QuestionConnectionSettings,
-                                                              MessageDialogStyle.AffirmativeAndNegative,
-                                                              settings);
-            return defaultDialogResult;
+            return await this.ShowMessageAsync(StaticFields.Lang.WelcomeDialog.Title, StaticFields.Lang.WelcomeDialog.QuestionConnectionSettings,
+                                               MessageDialogStyle.AffirmativeAndNegative,
+                                               settings);
         }
 
         private void ConnectSettings_OnClick(object sender, RoutedEventArgs e)
@@ -597,7 +594,7 @@ namespace QuickMail.View.Windows
         private void UpdateLettersList(long ruleId)
         {
             this.Dispatcher.Invoke(
-                (MethodInvoker)(() =>
+                () =>
                 {
                     var ruleVm = MainRulesControl.RulesTreeView.SelectedItem as RuleVm;
                     // The list reloads only when the letter belongs to the selected rule and the
@@ -606,19 +603,19 @@ namespace QuickMail.View.Windows
                     {
                         _lettersControl.Load(ruleVm.Id);
                     }
-                }));
+                });
         }
 
         private void ShowQmBalloon(LetterVm letterVm)
         {
             this.Dispatcher.Invoke(
-                (MethodInvoker)(() =>
+                () =>
                     {
                         var balloon = new QmBalloon(letterVm);
                         balloon.ReadLetterOnClick += BalloonOnReadLetterOnClick;
                         // The balloon closes by itself after 5000 ms.
                         QmNotifyIcon.ShowCustomBalloon(balloon, System.Windows.Controls.Primitives.PopupAnimation.Slide, 5000);
-                    }));
+                    });
         }
 
         private void QmNotifyIcon_OnTrayMouseDoubleClick(object sender, RoutedEventArgs e)
