@@ -94,8 +94,7 @@ namespace QuickMail.View.Controls
       Settings.Default.GetServerType = GetServerTypeComboBox.SelectedIndex;
       Settings.Default.GetPort = UInt16.Parse(GetPortTextBox.Text.Trim());
       // IsChecked is nullable; an indeterminate state is saved as false.
-      Settings.Default.GetUseSsl = GetSafetyConnectionCheckBox.IsChecked.GetValueOrDefault() ==
-                                   true;
+      Settings.Default.GetUseSsl = GetSafetyConnectionCheckBox.IsChecked.GetValueOrDefault();
       Settings.Default.GetEmail = GetEmailTextBox.Text.Trim();
       // Passwords are stored only in encrypted form and decrypted again when loaded.
       Settings.Default.GetPassword = CryptWorker.Encrypt(GetPasswordBox.Password);

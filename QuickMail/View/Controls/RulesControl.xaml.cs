@@ -180,7 +180,7 @@ namespace QuickMail.View.Controls
 
             // The dialog edits the selected RuleVm directly, so only the database needs updating
             // here.
-            if (dialogOk == true && dialogOk != null)
+            if (dialogOk == true)
                 _ruleAm.Update(propertyWindow.CurrentRuleVm.CreateDataModel());
         }
 

@@ -136,9 +136,8 @@ namespace QuickMail.View.Windows
                 CurrentRuleVm.FilesTypes = _receiveControl.FilesTypesTextBox.Text.Trim();
                 CurrentRuleVm.FilesTypeList = HelpWorker.DivideWords(_receiveControl.FilesTypesTextBox.Text.Trim());
                 CurrentRuleVm.Replace =  (ReplaceFile)_receiveControl.ReplacementComboBox.SelectedIndex;
-                // GetValueOrDefault already returns false for an indeterminate state, so this is
-                // true only when the box is checked.
-                CurrentRuleVm.SaveMessage = _receiveControl.SaveMessageCheckBox.IsChecked.GetValueOrDefault() && _receiveControl.SaveMessageCheckBox.IsChecked.HasValue;
+                // An indeterminate state counts as unchecked.
+                CurrentRuleVm.SaveMessage = _receiveControl.SaveMessageCheckBox.IsChecked.GetValueOrDefault();
             }
         }
 
